@@ -46,6 +46,14 @@ public class SocialController : MonoBehaviour {
 			}
 	}
 		
+	/// <summary>
+	/// Starts Facebook; the map calls it each time it starts.
+	/// </summary>
+	public void InitFacebook()
+	{
+		FB.Init(() => facebookInited(FB.IsLoggedIn), OnHideUnity);
+	}
+
 	void OnHideUnity (bool isGameShown) {
 		if (!isGameShown) {
 			Debug.Log(" Failed ");
@@ -432,8 +440,7 @@ public class SocialController : MonoBehaviour {
 	{
 		List<Score> listscore = new List<Score> ();
 
-		// The level is compared as a string here, while SaveScore stores it as an int.
-		var scores = ParseObject.GetQuery("FBUserScore").Include("userid").WhereEqualTo("level",level.ToString()).OrderByDescending("score").Limit(10);
+		var scores = ParseObject.GetQuery("FBUserScore").Include("userid").WhereEqualTo("level",level).OrderByDescending("score").Limit(10);
 
 		scores.FindAsync().ContinueWith(t =>
 			{
@@ -460,7 +467,7 @@ public class SocialController : MonoBehaviour {
 	{
 		//Get current user score from specific level;
 		List<Score> listscore = new List<Score> ();
-		var scores = ParseObject.GetQuery("FBUserScore").Include("userid").WhereEqualTo("userid",ParseUser.CurrentUser).WhereEqualTo("level",level.ToString()).OrderByDescending("score").Limit(10);
+		var scores = ParseObject.GetQuery("FBUserScore").Include("userid").WhereEqualTo("userid",ParseUser.CurrentUser).WhereEqualTo("level",level).OrderByDescending("score").Limit(10);
 
 		scores.FindAsync().ContinueWith(t =>
 			{
@@ -532,7 +539,7 @@ public class SocialController : MonoBehaviour {
 				// this level.
 				var queryFriends = ParseObject.GetQuery("FBUserScore")
 					.Include("userid").OrderByDescending("score").WhereMatches("fbID",regexp)
-						.WhereEqualTo("level",level.ToString()).Limit(5);
+						.WhereEqualTo("level",level).Limit(5);
 				Task task=queryFriends.FindAsync().ContinueWith(t =>
 					{
 					IEnumerable<ParseObject> objs = t.Result;

@@ -1,0 +1,29 @@
+// Stand-in for Facebook.MiniJSON: parses with System.Text.Json into dictionaries, lists and plain values.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace Facebook.MiniJSON
+{
+	public static class Json
+	{
+		public static object Deserialize(string json)
+		{
+			if (json == null) return null;
+			using (var doc = JsonDocument.Parse(json)) return Convert(doc.RootElement);
+		}
+
+		static object Convert(JsonElement e)
+		{
+			switch (e.ValueKind) {
+			case JsonValueKind.Object: return e.EnumerateObject().ToDictionary(p => p.Name, p => Convert(p.Value));
+			case JsonValueKind.Array: return e.EnumerateArray().Select(Convert).ToList();
+			case JsonValueKind.String: return e.GetString();
+			case JsonValueKind.Number: long l; return e.TryGetInt64(out l) ? (object)l : e.GetDouble();
+			case JsonValueKind.True: return true;
+			case JsonValueKind.False: return false;
+			default: return null;
+			}
+		}
+	}
+}
