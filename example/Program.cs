@@ -1,5 +1,6 @@
 // The host example: starts the game on Splash and plays the player's part from typed lines.
-// Options: --fb ID:NAME[:FRIEND,FRIEND...] (a Facebook account, repeatable), --remote FILE (key=value lines).
+// Options: --fb ID:NAME[:FRIEND,FRIEND...] (a Facebook account, repeatable), --remote FILE (key=value lines),
+// --pref KEY=NUMBER (a PlayerPrefs value that the device held before the start, repeatable).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,13 +13,17 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Help = "Type.Method [args] | set Type.field value | get Type.field | show NAME on|off | back | net on|off | login ID|cancel"
-		+ " | dialog BUTTON | ad AMOUNT|none|fail | gpg refuse|accept | remote [FILE] | scene | prefs | rows | sent | quit";
+	const string Help = "Type.Method [args] | set Type.field value | get Type.field | show NAME on|off | wait SECONDS | back | net on|off | login ID|cancel"
+		+ " | dialog BUTTON | ad AMOUNT|none|fail|skip | gpg refuse|accept | remote [FILE] | scene | prefs | rows | sent | quit";
 
 	public static void Main(string[] args)
 	{
 		string remoteFile = null;
-		Scenes.Start();
+		var prefs = new List<string[]>();
+		for (int i = 0; i + 1 < args.Length; i += 2)
+			if (args[i] == "--pref")
+				prefs.Add(args[i + 1].Split('=', 2));
+		Scenes.Start(() => prefs.ForEach(p => PlayerPrefs.SetInt(p[0], int.Parse(p[1]))));
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			if (args[i] == "--remote")
@@ -55,7 +60,12 @@ public static class Program
 			case "set":
 			case "get":
 				string[] member = w[1].Split('.');
-				FieldInfo field = typeof(SocialController).Assembly.GetType(member[0]).GetField(member[1]);
+				FieldInfo field = TypeNamed(member[0]).GetField(member[1]);
+				if (field == null)
+				{
+					Console.WriteLine("  " + w[1] + " = " + TypeNamed(member[0]).GetProperty(member[1]).GetValue(null));
+					break;
+				}
 				object target = field.IsStatic ? null : Live(member[0]);
 				if (w[0] == "set")
 					field.SetValue(target, Convert(w[2], field.FieldType));
@@ -63,6 +73,10 @@ public static class Program
 				break;
 			case "show":
 				Engine.Roots.SelectMany(All).First(g => g.name == w[1]).SetActive(w[2] == "on");
+				break;
+			case "wait":
+				for (int i = 0; i < float.Parse(w[1]) / Engine.Step; i++)
+					Engine.Frame();
 				break;
 			case "back":
 				Engine.Press(KeyCode.Escape);
@@ -79,6 +93,7 @@ public static class Program
 				break;
 			case "ad":
 				IronSource.Fail = w[1] == "fail";
+				IronSource.Skip = w[1] == "skip";
 				IronSource.SetAvailable(w[1] != "none");
 				if (int.TryParse(w[1], out int amount))
 					IronSource.RewardAmount = amount;
@@ -119,7 +134,7 @@ public static class Program
 	static void Press(string[] w)
 	{
 		string[] name = w[0].Split('.');
-		Type type = typeof(SocialController).Assembly.GetType(name[0]) ?? throw new Exception("unknown command " + w[0] + "\n" + Help);
+		Type type = TypeNamed(name[0]);
 		MethodInfo method = type.GetMethods().First(m => m.Name == name[1] && m.GetParameters().Length == w.Length - 1);
 		object target = method.IsStatic ? null : Live(name[0]);
 		object result = method.Invoke(target, method.GetParameters().Select((p, i) => Convert(w[i + 1], p.ParameterType)).ToArray());
@@ -133,6 +148,12 @@ public static class Program
 		}
 		else if (result != null)
 			Console.WriteLine("  " + result);
+	}
+
+	static Type TypeNamed(string name)
+	{
+		return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name && t.IsPublic)
+			?? throw new Exception("unknown command or type " + name + "\n" + Help);
 	}
 
 	static object Live(string typeName)

@@ -12,8 +12,9 @@ public static class Scenes
 	public const int LevelNodes = 12;
 	static GameObject quitPopup, rewardPopup, leaderboardRow, friendAvatar;
 
-	/// <summary>Resets the engine and the stand-ins, registers the prefabs and loads Splash.</summary>
-	public static void Start()
+	/// <summary>Resets the engine and the stand-ins, registers the prefabs and loads Splash;
+	/// device is what the device already held (PlayerPrefs from an earlier run).</summary>
+	public static void Start(System.Action device = null)
 	{
 		Engine.Reset();
 		Parse.ParseStore.Reset();
@@ -21,6 +22,7 @@ public static class Scenes
 		GooglePlayGames.PlayGamesPlatform.Reset();
 		IronSource.Reset();
 		TheNextFlow.UnityPlugins.MobileNativePopups.Reset();
+		device?.Invoke();
 		MakePrefabs();
 		SceneManager.sceneLoaded += Build;
 		SceneManager.LoadScene("Splash");

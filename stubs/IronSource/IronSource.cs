@@ -1,4 +1,4 @@
-// Stand-in for ironSource rewarded video: the host sets availability, reward and failure; a show raises the events in order.
+// Stand-in for ironSource rewarded video: the host sets availability, reward and failure; a show raises the events in order (no reward when the player skips).
 using System;
 using System.Reflection;
 
@@ -25,7 +25,7 @@ public static class IronSourceEvents
 		onRewardedVideoAdOpenedEvent?.Invoke();
 		onRewardedVideoAdStartedEvent?.Invoke();
 		onRewardedVideoAdEndedEvent?.Invoke();
-		onRewardedVideoAdRewardedEvent?.Invoke(new() { amount = amount });
+		if (!IronSource.Skip) onRewardedVideoAdRewardedEvent?.Invoke(new() { amount = amount });
 		onRewardedVideoAdClosedEvent?.Invoke();
 	}
 
@@ -39,11 +39,11 @@ public class IronSource
 {
 	public static readonly IronSource Agent = new();
 	public static int RewardAmount, Shows;
-	public static bool Fail;
+	public static bool Fail, Skip;
 	public static bool Available { get; private set; }
 
 	public static void SetAvailable(bool on) { if (on != Available) IronSourceEvents.AvailabilityChanged(Available = on); }
-	public static void Reset() { IronSourceEvents.Clear(); Available = Fail = false; RewardAmount = Shows = 0; }
+	public static void Reset() { IronSourceEvents.Clear(); Available = Fail = Skip = false; RewardAmount = Shows = 0; }
 
 	public bool isRewardedVideoAvailable() => Available;
 

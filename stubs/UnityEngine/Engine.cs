@@ -380,9 +380,9 @@ namespace UnityEngine
 
 		public static void Press(KeyCode key) { pressed.Add(key); }
 
-		internal static void Wake(GameObject root)
+		internal static void Wake(params GameObject[] tops)
 		{
-			List<Behaviour> all = root.Tree().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Behaviour>().ToList();
+			List<Behaviour> all = tops.SelectMany(r => r.Tree()).Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Behaviour>().ToList();
 			foreach (Behaviour b in all.Where(b => !b.awoken && !b.destroyed))
 			{
 				b.awoken = true;
@@ -442,8 +442,7 @@ namespace UnityEngine
 			{
 				building = false;
 			}
-			foreach (GameObject root in roots.ToList())
-				Wake(root);
+			Wake(roots.ToArray());
 		}
 
 		public static void Reset()
