@@ -32,7 +32,6 @@ namespace Facebook.Unity
 			Shares.Clear();
 			NextLogin = null;
 			AccessToken.CurrentAccessToken = null;
-			FB.IsInitialized = false;
 		}
 	}
 }

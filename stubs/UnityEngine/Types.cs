@@ -77,7 +77,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get { return Engine.Step; } }
-		public static float time { get { return Engine.time; } }
 	}
 
 	public static class Debug
