@@ -86,7 +86,7 @@ namespace Facebook.Unity
 
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
-			FacebookStub.Shares.Add(new FacebookStub.Share { ContentURL = contentURL, Title = contentTitle, Description = contentDescription, PhotoURL = photoURL });
+			FacebookStub.Shares.Add(new FacebookStub.Share { Title = contentTitle, Description = contentDescription });
 			Console.WriteLine("Facebook share: " + contentTitle + " - " + contentDescription + " " + contentURL);
 			callback?.Invoke(new FBResult());
 		}

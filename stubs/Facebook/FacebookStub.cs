@@ -1,5 +1,4 @@
 // Stand-in for Facebook's servers: accounts, next sign-in and shares, set and read by the host.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -8,7 +7,7 @@ namespace Facebook.Unity
 	public static class FacebookStub
 	{
 		public class Account { public string Id, FirstName; public List<string> FriendIds; }
-		public class Share { public Uri ContentURL, PhotoURL; public string Title, Description; }
+		public class Share { public string Title, Description; }
 
 		internal static readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
 		public static readonly List<Share> Shares = new List<Share>();

@@ -16,7 +16,7 @@ namespace GAF.Core
 		public Dictionary<string, int> lengths = new();
 		public GAFWrapMode wrapMode;
 		public string sequence { get; private set; }
-		public int frame { get; private set; }
+		int frame;
 		bool playing;
 
 		public void setSequence(string name, bool play)
