@@ -116,7 +116,9 @@ public class SocialController : MonoBehaviour {
 		if (loginTask.IsFaulted || loginTask.IsCanceled) {
 			foreach (var e in loginTask.Exception.InnerExceptions) {
 				ParseException pe = (ParseException)e;
+				Debug.Log(pe.Message);
 			}
+			LoginFailed ();
 		} else {
 			if (MapScene.Instance!=null) {
 				MapScene.Instance.loadingParse.SetActive (true);
@@ -137,10 +139,26 @@ public class SocialController : MonoBehaviour {
 		}
 	
 	}
+	/// <summary>
+	/// A login that fails after Facebook signed in is undone, and the screen goes back to before it,
+	/// so the player can log in again.
+	/// </summary>
+	void LoginFailed()
+	{
+		FBLogout ();
+		if (MapScene.Instance!=null) {
+			SceneManager.LoadScene (SceneManager.GetActiveScene ().name);
+		} else if (GameObject.Find ("Board")!=null) {
+			Board.Instance.fbLoading.SetActive(false);
+			Board.Instance.mapBtnClicked = false;
+		}
+	}
 	private void FBPARSECallBack(IGraphResult result)
 	{
 		if (!string.IsNullOrEmpty(result.Error))
 		{
+			Debug.Log(result.Error);
+			LoginFailed ();
 		}
 		else if (!string.IsNullOrEmpty(result.RawResult))
 		{
@@ -188,6 +206,11 @@ public class SocialController : MonoBehaviour {
 		if (user.IsKeyDirty("profile")) {
 			user["displayname"]=profile["name"];
 			user.SaveAsync();
+
+			// Another player's progress on this device is reset before a new row could take it up.
+			if (PlayerPrefs.GetString ("FBUserID") != Facebook.Unity.AccessToken.CurrentAccessToken.UserId) {
+				GameData.instance.ResetData ();
+			}
 
 			var scores = ParseObject.GetQuery("playerdata").WhereEqualTo("userid",ParseUser.CurrentUser);
 
@@ -278,7 +301,7 @@ public class SocialController : MonoBehaviour {
 
 		// IsCompleted is also true for canceled and faulted tasks, so this loop exits once the
 		// query task ends in any state.
-		while(!submitscore.IsCompleted || submitscore.IsCanceled || submitscore.IsFaulted )
+		while(!submitscore.IsCompleted)
 		{ 
 			yield return null;
 		}
@@ -325,7 +348,7 @@ public class SocialController : MonoBehaviour {
 				}
 			});
 		
-		while(!submitscore.IsCompleted || submitscore.IsCanceled || submitscore.IsFaulted )
+		while(!submitscore.IsCompleted)
 		{ 
 			yield return null;
 		}

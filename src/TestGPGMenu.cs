@@ -7,7 +7,8 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// Play Games entry point. Each Awake overwrites Instance, and the object survives scene loads.
+/// Play Games entry point. Only the first instance is kept; later copies destroy their own
+/// GameObject. The kept one survives scene loads.
 /// </summary>
 public class TestGPGMenu : MonoBehaviour
 {
@@ -21,6 +22,11 @@ public class TestGPGMenu : MonoBehaviour
 
     void Awake()
     {
+        if (Instance != null)
+        {
+            Destroy(gameObject);
+            return;
+        }
         Instance = this;
 
         DontDestroyOnLoad(gameObject);

@@ -94,6 +94,24 @@ public class UnityRemoteData : MonoBehaviour
         if (UnityEngine.RemoteSettings.HasKey(boosterPack2))
             package2Amount = UnityEngine.RemoteSettings.GetInt(boosterPack2);
 
+        if (UnityEngine.RemoteSettings.HasKey(Ad_Live))
+            isAdsEnabled = UnityEngine.RemoteSettings.GetBool(Ad_Live);
+
+        if (UnityEngine.RemoteSettings.HasKey(Ad_Win_available))
+            isAds_WinEnabled = UnityEngine.RemoteSettings.GetBool(Ad_Win_available);
+
+        if (UnityEngine.RemoteSettings.HasKey(Ad_Fail_available))
+            isAds_FailEnabled = UnityEngine.RemoteSettings.GetBool(Ad_Fail_available);
+
+        if (UnityEngine.RemoteSettings.HasKey(Ad_Win_Counter))
+            adsWinCounter = UnityEngine.RemoteSettings.GetInt(Ad_Win_Counter);
+
+        if (UnityEngine.RemoteSettings.HasKey(Ad_fail_Counter))
+            adsFailCounter = UnityEngine.RemoteSettings.GetInt(Ad_fail_Counter);
+
+        if (UnityEngine.RemoteSettings.HasKey(Ad_StartLevel))
+            adsStartlevel = UnityEngine.RemoteSettings.GetInt(Ad_StartLevel);
+
         BoosterValues(begin_bomb_breaker_costs);
         BoosterValues(begin_rainbow_costs);
         BoosterValues(begin_five_moves_costs);

@@ -106,6 +106,44 @@ public class FacebookTests : GameTest
 	}
 
 	[Fact]
+	public void AnotherPlayersUnsyncedProgressStaysOffTheNewAccount()
+	{
+		ToMap();
+		LocalProgress(4, 300);
+		PlayerPrefs.SetString("FBUserID", "200");
+		Login("100");
+
+		Assert.Equal(0, GameData.instance.playerCoin);
+		Assert.Equal(1, GameData.instance.openedLevel);
+		Assert.Equal("0", Rows("playerdata").Single()[Configure.player_coin]);
+	}
+
+	[Fact]
+	public void AServerLoginThatFailsUndoesTheLoginAndTheMapOverlay()
+	{
+		ToMap();
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Login("100");
+		Assert.False(FB.IsLoggedIn);
+		Assert.NotNull(GameObject.Find("Map/LoginPanel/FbLoginButton"));
+		Assert.Null(GameObject.Find("Map/LoadingParse"));
+	}
+
+	[Fact]
+	public void BoosterSavesThatFailOfflineEnd()
+	{
+		ToMap();
+		Login("100");
+		Application.internetReachability = NetworkReachability.NotReachable;
+		SocialController.Instance.SendUserBoostData(Configure.player_coin, "5");
+		Scenes.Run();
+		Assert.False(Engine.Busy);
+		SocialController.Instance.SendUserBoostDataInGame(Configure.player_coin, "5");
+		Scenes.Run();
+		Assert.False(Engine.Busy);
+	}
+
+	[Fact]
 	public void LogoutLeavesFacebookAndParse()
 	{
 		ToMap();

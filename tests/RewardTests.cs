@@ -117,10 +117,14 @@ public class RewardTests : GameTest
 	public void RemoteSettingsSetTheCostsAndKeepWhatIsNotDelivered()
 	{
 		UnityRemoteData.spinCost = 7;
+		UnityRemoteData.isAdsEnabled = true;
 		RemoteSettings.Deliver(new Dictionary<string, string>
 		{
-			{"cost_per_levelContinue", "90"}, {"cost_per_life", "60"}, {"booster_pack1", "500"}, {"booster_pack2", "1200"}, {"single_breaker", "30,50"}, {"begin_bomb_breaker", "5,9"}
+			{"cost_per_levelContinue", "90"}, {"cost_per_life", "60"}, {"booster_pack1", "500"}, {"booster_pack2", "1200"}, {"single_breaker", "30,50"}, {"begin_bomb_breaker", "5,9"},
+			{"AdsLive", "false"}, {"Ad_LevelFail_Counter", "4"}, {"Ad_StartLevel", "6"}
 		});
+		Assert.False(UnityRemoteData.isAdsEnabled);
+		Assert.Equal(new[] { 4, 6 }, new[] { UnityRemoteData.adsFailCounter, UnityRemoteData.adsStartlevel });
 		Assert.Equal(new[] { 90, 7, 60, 500, 1200 }, new[] { UnityRemoteData.keepPlayingCost, UnityRemoteData.spinCost, UnityRemoteData.recoveryCostPerLife, UnityRemoteData.package1Amount, UnityRemoteData.package2Amount });
 		Assert.Equal(new[] { 30, 50, 5, 9 }, new[] { UnityRemoteData.singleBreakerCost1, UnityRemoteData.singleBreakerCost2, UnityRemoteData.beginBombBreakerCost1, UnityRemoteData.beginBombBreakerCost2 });
 

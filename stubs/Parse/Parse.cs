@@ -1,4 +1,5 @@
-// Stand-in for the Parse SDK (the game's server), kept in memory: saved rows live in ParseStore and every call answers at once.
+// Stand-in for the Parse SDK (the game's server), kept in memory: saved rows live in ParseStore and every call answers at once,
+// failing while the host has the network off.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,6 +59,7 @@ namespace Parse
 		internal static Task<T> Ask<T>(Func<T> answer)
 		{
 			if (!initialized) return Task.FromError<T>(new ParseException("Parse is not initialized: call ParseClient.Initialize first"));
+			if (UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable) return Task.FromError<T>(new ParseException("The network is unreachable"));
 			try { return Task.FromResult(answer()); }
 			catch (Exception e) { return Task.FromError<T>(new ParseException(e.Message, e)); }
 		}

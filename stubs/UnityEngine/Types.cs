@@ -110,6 +110,7 @@ namespace UnityEngine
 		public static event Action Updated;
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static int GetInt(string key) { return int.Parse(values[key]); }
+		public static bool GetBool(string key) { return bool.Parse(values[key]); }
 		public static string GetString(string key) { return values[key]; }
 
 		public static void Deliver(IDictionary<string, string> delivered)
