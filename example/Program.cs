@@ -137,7 +137,7 @@ public static class Program
 		Type type = TypeNamed(name[0]);
 		MethodInfo method = type.GetMethods().First(m => m.Name == name[1] && m.GetParameters().Length == w.Length - 1);
 		object target = method.IsStatic ? null : Live(name[0]);
-		object result = method.Invoke(target, method.GetParameters().Select((p, i) => Convert(w[i + 1], p.ParameterType)).ToArray());
+		object result = Engine.OnFrameLoop(() => method.Invoke(target, method.GetParameters().Select((p, i) => Convert(w[i + 1], p.ParameterType)).ToArray()));
 		if (result is IEnumerator routine)
 			((MonoBehaviour)target).StartCoroutine(routine);
 		else if (result is IEnumerable list)

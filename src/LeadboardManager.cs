@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
-using System.Threading.UnityTasks;
+using System.Threading.Tasks;
 
 using Facebook.Unity;
 

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.UnityTasks;
+using System.Threading.Tasks;
 using UnityEngine;
 using Facebook.Unity;
 using Parse;

@@ -161,10 +161,10 @@ public class LeaderboardTests : GameTest
 		SeedScore("200", "Bob", 5, 50);
 		Scenes.Run();
 
-		List<Score> top = SocialController.GetLevelScore(4);
+		List<Score> top = Engine.OnFrameLoop(() => SocialController.GetLevelScore(4));
 		Assert.Equal(10, top.Count);
 		Assert.Equal(1010, top[0].score);
-		Assert.Equal(300, Assert.Single(SocialController.GetLevelUserScore(4)).score);
+		Assert.Equal(300, Assert.Single(Engine.OnFrameLoop(() => SocialController.GetLevelUserScore(4))).score);
 
 		SocialController.Instance.StartCoroutine(SocialController.Instance.GetBestScoreFriends(5));
 		Scenes.Run();

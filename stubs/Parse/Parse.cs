@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading.UnityTasks;
+using System.Threading.Tasks;
 
 namespace Parse
 {
@@ -58,10 +58,10 @@ namespace Parse
 
 		internal static Task<T> Ask<T>(Func<T> answer)
 		{
-			if (!initialized) return Task.FromError<T>(new ParseException("Parse is not initialized: call ParseClient.Initialize first"));
-			if (UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable) return Task.FromError<T>(new ParseException("The network is unreachable"));
+			if (!initialized) return Task.FromException<T>(new ParseException("Parse is not initialized: call ParseClient.Initialize first"));
+			if (UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable) return Task.FromException<T>(new ParseException("The network is unreachable"));
 			try { return Task.FromResult(answer()); }
-			catch (Exception e) { return Task.FromError<T>(new ParseException(e.Message, e)); }
+			catch (Exception e) { return Task.FromException<T>(new ParseException(e.Message, e)); }
 		}
 	}
 

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -329,7 +330,7 @@ namespace UnityEngine
 			waitFor = null;
 			try
 			{
-				done = !routine.MoveNext();
+				done = !Engine.OnFrameLoop(routine.MoveNext);
 			}
 			catch (Exception e)
 			{
@@ -364,6 +365,24 @@ namespace UnityEngine
 		internal static int frame;
 
 		public static IEnumerable<GameObject> Roots { get { return roots.Where(r => r.Live); } }
+
+		/// <summary>Runs a call as the frame loop runs the game's code: a task that it continues goes on
+		/// at once on this thread, not on a worker thread, so that each run goes the same way.</summary>
+		public static T OnFrameLoop<T>(Func<T> call)
+		{
+			var task = new Task<T>(call);
+			task.RunSynchronously(frameLoop);
+			return task.GetAwaiter().GetResult();
+		}
+
+		static readonly TaskScheduler frameLoop = new FrameLoopScheduler();
+
+		sealed class FrameLoopScheduler : TaskScheduler
+		{
+			protected override void QueueTask(Task task) { TryExecuteTask(task); }
+			protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) { return TryExecuteTask(task); }
+			protected override IEnumerable<Task> GetScheduledTasks() { return Enumerable.Empty<Task>(); }
+		}
 
 		/// <summary>True while a coroutine runs, a scene waits to load or a behaviour to start.</summary>
 		public static bool Busy { get { return coroutines.Count > 0 || pendingScene != null || Behaviours().Any(b => !b.started); } }
