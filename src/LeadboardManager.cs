@@ -22,7 +22,7 @@ public class LeadboardManager : MonoBehaviour {
     public GameObject infoText;
 
     //--------------PRIVATE FIELDS:--------------//
-    int pValue;
+    int placeCounter;
     List<LeadboardObject> playerIconsList = new List<LeadboardObject>();
     //--------------UNITY EVENTS:--------------//
     
@@ -113,7 +113,7 @@ public class LeadboardManager : MonoBehaviour {
                .Limit(5);
                 // Place counter restarts so BoardData numbers the rows 1, 2, 3… in the query's
                 // score order.
-                pValue = 0;
+                placeCounter = 0;
                 // The continuation only fills FriendsData. The Unity objects are created after the
                 // wait, inside the coroutine.
                 Task task = queryFriends.FindAsync().ContinueWith(t =>
@@ -166,7 +166,7 @@ public class LeadboardManager : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Adds one row at place pValue + 1. The player's own row gets the profile sprite, and a
+    /// Adds one row at place placeCounter + 1. The player's own row gets the profile sprite, and a
     /// friend's row gets the sprite of the matching FriendAvatar. With no match, the prefab's icon
     /// stays.
     /// </summary>
@@ -178,7 +178,7 @@ public class LeadboardManager : MonoBehaviour {
 
         obj.score.text = uscore;
         obj.playerName.text = uname;
-        obj.place.text = (pValue + 1).ToString();
+        obj.place.text = (placeCounter + 1).ToString();
         
         if (fbUserId== AccessToken.CurrentAccessToken.UserId)
         {
@@ -199,12 +199,12 @@ public class LeadboardManager : MonoBehaviour {
         go.transform.localScale = Vector3.one;
 
         // Friend rows with score "0" are created but hidden. They still take a place number,
-        // because pValue increments below.
+        // because placeCounter increments below.
         if (fbUserId != AccessToken.CurrentAccessToken.UserId && uscore == "0")
         {
             go.SetActive(false);
         }
-        pValue++;
+        placeCounter++;
     }
     /// <summary>
     /// Single row for the player at place 1, showing the locally saved score for the current level.

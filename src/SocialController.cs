@@ -212,11 +212,11 @@ public class SocialController : MonoBehaviour {
 				GameData.instance.ResetData ();
 			}
 
-			var scores = ParseObject.GetQuery("playerdata").WhereEqualTo("userid",ParseUser.CurrentUser);
+			var playerData = ParseObject.GetQuery("playerdata").WhereEqualTo("userid",ParseUser.CurrentUser);
 
 			// The continuation only creates the playerdata row when none exists for this user; the
 			// existing row is left as it is, and InitUserData then reads it back.
-			Task submitscore=scores.FindAsync().ContinueWith(t =>
+			Task playerDataTask=playerData.FindAsync().ContinueWith(t =>
 				{
 					if(t.Result.ToList().Count()==0)
 					{
@@ -237,11 +237,11 @@ public class SocialController : MonoBehaviour {
 						userScore.SaveAsync();
 					}
 				});
-			while (!submitscore.IsCompleted) {
+			while (!playerDataTask.IsCompleted) {
 				yield return null;
 			}
 
-			if (submitscore.IsCompleted) {
+			if (playerDataTask.IsCompleted) {
 				InitUserData();
 			}
 		}
@@ -280,9 +280,9 @@ public class SocialController : MonoBehaviour {
 
 	IEnumerator saveUserData(string key,string value)
 	{
-		var scores = ParseObject.GetQuery("playerdata").WhereEqualTo("userid",ParseUser.CurrentUser);
+		var playerData = ParseObject.GetQuery("playerdata").WhereEqualTo("userid",ParseUser.CurrentUser);
 		
-		Task submitscore=scores.FindAsync().ContinueWith(t =>
+		Task playerDataTask=playerData.FindAsync().ContinueWith(t =>
 		{
 			IEnumerable<ParseObject> objs=t.Result;
 			// Every matching row is updated, so duplicate playerdata rows for one user get the
@@ -301,7 +301,7 @@ public class SocialController : MonoBehaviour {
 
 		// IsCompleted is also true for canceled and faulted tasks, so this loop exits once the
 		// query task ends in any state.
-		while(!submitscore.IsCompleted)
+		while(!playerDataTask.IsCompleted)
 		{ 
 			yield return null;
 		}
@@ -310,9 +310,9 @@ public class SocialController : MonoBehaviour {
 
 	IEnumerator saveUserDataInGame(string key,string value)
 	{
-		var scores = ParseObject.GetQuery("playerdata").WhereEqualTo("userid",ParseUser.CurrentUser);
+		var playerData = ParseObject.GetQuery("playerdata").WhereEqualTo("userid",ParseUser.CurrentUser);
 
-		Task submitscore=scores.FindAsync().ContinueWith(t =>
+		Task playerDataTask=playerData.FindAsync().ContinueWith(t =>
 			{
 				IEnumerable<ParseObject> objs=t.Result;
 
@@ -348,7 +348,7 @@ public class SocialController : MonoBehaviour {
 				}
 			});
 		
-		while(!submitscore.IsCompleted)
+		while(!playerDataTask.IsCompleted)
 		{ 
 			yield return null;
 		}
@@ -359,9 +359,9 @@ public class SocialController : MonoBehaviour {
 		ParseUser user = ParseUser.CurrentUser;
 		UserData.boosters = new Dictionary<string,string>();
 
-		var scores = ParseObject.GetQuery("playerdata").WhereEqualTo("userid",ParseUser.CurrentUser);
+		var playerData = ParseObject.GetQuery("playerdata").WhereEqualTo("userid",ParseUser.CurrentUser);
 		
-		Task submitscore = scores.FindAsync().ContinueWith(t =>
+		Task playerDataTask = playerData.FindAsync().ContinueWith(t =>
 				{
 				// Booster values stay empty when the user has no playerdata row, and
 				// GetBoosterdataFromServer then gets an empty dictionary.
@@ -382,10 +382,10 @@ public class SocialController : MonoBehaviour {
 					UserData.boosters.Add(Configure.begin_bomb_breaker, obj.Get<string>(Configure.begin_bomb_breaker));
 				}
 				});
-		while (!submitscore.IsCompleted) {
+		while (!playerDataTask.IsCompleted) {
 			yield return null;
 		}  
-		if (submitscore.IsCompleted) {
+		if (playerDataTask.IsCompleted) {
 			UserUpdatedData.Instance.GetBoosterdataFromServer (UserData.boosters);
 		}
 	}
@@ -402,7 +402,7 @@ public class SocialController : MonoBehaviour {
 	}
 	IEnumerator SaveScore(int level,int score,int stars)
 	{
-		bool noInternet = true;
+		bool notSaved = true;
 		// Without a Facebook session nothing is sent and the level status is left unchanged.
 		if (!FB.IsLoggedIn) {
 			yield return false;
@@ -419,12 +419,12 @@ public class SocialController : MonoBehaviour {
 						oldscore = obj.Get<int> ("score");
 		
 						// The server score is replaced only by a higher one, so a lower replay
-						// keeps noInternet true and the level status stays unsaved.
+						// keeps notSaved true and the level status stays unsaved.
 						if (score > oldscore) {
 							obj ["score"] = score;
 							obj ["stars"] = stars;
 							obj.SaveAsync ();
-							noInternet = false;
+							notSaved = false;
 						}
 
 						}
@@ -437,7 +437,7 @@ public class SocialController : MonoBehaviour {
 					userScore ["stars"] = stars;
 					userScore ["fbID"] = Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
 					userScore.SaveAsync ();
-					noInternet = false;
+					notSaved = false;
 				}
 			});
 
@@ -447,9 +447,9 @@ public class SocialController : MonoBehaviour {
 			if (submitscore.IsCompleted) 
 			{
 				
-				// noInternet is false only when a save was issued, whether by insert or by a
+				// notSaved is false only when a save was issued, whether by insert or by a
 				// higher score.
-				if (!noInternet) {
+				if (!notSaved) {
 					GameData.instance.SaveParseLevelStatus (level);
 
 				}
@@ -570,8 +570,8 @@ public class SocialController : MonoBehaviour {
 					foreach (ParseObject obj in objs)
 					{
 						resultsExists = true;
-						ParseUser xx = obj.Get<ParseUser>("userid");
-						debug +=xx["displayname"];
+						ParseUser user = obj.Get<ParseUser>("userid");
+						debug +=user["displayname"];
 						debug +=" - ";
 						debug +=obj.Get<string>("score");
 						debug +="\n";
@@ -665,7 +665,7 @@ public class SocialController : MonoBehaviour {
 		}
 	}
 
-	public void LoadFriedsMapData(int position,string fbUserId="")
+	public void LoadFriedsMapData(int level,string fbUserId="")
 	{
 		GameObject go = Instantiate(Resources.Load("AvatarManagerMap")) as GameObject;
 		AvatarManager avatar = go.GetComponent<AvatarManager>();
@@ -686,17 +686,17 @@ public class SocialController : MonoBehaviour {
 			}
 
 		}
-		var posi = Vector3.zero;
+		var levelPosition = Vector3.zero;
 		if (MapScene.Instance != null) {
-			posi = MapScene.Instance.GetLevelPosition (position);
+			levelPosition = MapScene.Instance.GetLevelPosition (level);
 		}
 		// The player's own avatar and level 0 are parked far off-screen at x -1000 rather than
 		// drawn on the map.
-		if (position == 0 || fbUserId == Facebook.Unity.AccessToken.CurrentAccessToken.UserId) {
+		if (level == 0 || fbUserId == Facebook.Unity.AccessToken.CurrentAccessToken.UserId) {
 			go.transform.position = new Vector3 (-1000, 0.8f, 0f);
 		} else {
 			// The avatar sits one unit above the level node; z is flattened to 0 after parenting.
-			go.transform.position = new Vector3 (posi.x, posi.y+1f , posi.y-5);
+			go.transform.position = new Vector3 (levelPosition.x, levelPosition.y+1f , levelPosition.y-5);
 		}
 
 		go.transform.SetParent(mapFriends.transform);
