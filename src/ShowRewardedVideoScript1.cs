@@ -7,12 +7,6 @@ public class ShowRewardedVideoScript1 : MonoBehaviour
 {
     public static ShowRewardedVideoScript1 Instance;
 
-    private int userTotalCredits;
-
-    public ShowRewardedVideoScript1()
-    {
-    }
-
     void Start()
     {
         Instance = this;

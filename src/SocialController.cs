@@ -187,7 +187,7 @@ public class SocialController : MonoBehaviour {
 				profile["pictureURL"] = "https://graph.facebook.com/" +
 					profile["facebookId"] + "/picture?type=large&return_ssl_resources=1";
 			}
-			var emptyValueKeys = profile.Where(pair => string.IsNullOrEmpty(pair.Value)).Select(pair => pair.Key).ToList();;
+			var emptyValueKeys = profile.Where(pair => string.IsNullOrEmpty(pair.Value)).Select(pair => pair.Key).ToList();
 			
 			foreach (var key in emptyValueKeys)
 			{
@@ -284,7 +284,6 @@ public class SocialController : MonoBehaviour {
 		
 		Task playerDataTask=playerData.FindAsync().ContinueWith(t =>
 		{
-			IEnumerable<ParseObject> objs=t.Result;
 			// Every matching row is updated, so duplicate playerdata rows for one user get the
 			// same value; with no row nothing is written.
 			if(t.Result.ToList().Count()>0)
@@ -314,8 +313,6 @@ public class SocialController : MonoBehaviour {
 
 		Task playerDataTask=playerData.FindAsync().ContinueWith(t =>
 			{
-				IEnumerable<ParseObject> objs=t.Result;
-
 				// This in-game variant writes a full playerdata row from local GameData when none
 				// exists yet, so later key updates have a row to change.
 				if(t.Result.ToList().Count()>0)
@@ -356,7 +353,6 @@ public class SocialController : MonoBehaviour {
 	}
 	IEnumerator GetUserData()
 	{
-		ParseUser user = ParseUser.CurrentUser;
 		UserData.boosters = new Dictionary<string,string>();
 
 		var playerData = ParseObject.GetQuery("playerdata").WhereEqualTo("userid",ParseUser.CurrentUser);
@@ -519,14 +515,11 @@ public class SocialController : MonoBehaviour {
 		Task levelStarsTask = scores.FindAsync().ContinueWith(t =>
 			{
 				UserData.levelsData.Clear();
-				IEnumerable<ParseObject> objs=t.Result;
-				int count = 0;
 				foreach(ParseObject obj in t.Result.ToList())
 				{
 					// Each level maps to a two-element array holding score then stars; a duplicate
 					// level row throws on Add and ends the continuation before the flag is set.
 					UserData.levelsData.Add (System.Int32.Parse (obj["level"].ToString ()), new int[2] { System.Int32.Parse (obj["score"].ToString ()), System.Int32.Parse (obj["stars"].ToString ()) });
-					count++;
 				}
 				gettingData = true;
 			});

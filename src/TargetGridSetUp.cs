@@ -9,6 +9,5 @@ public class TargetGridSetUp : MonoBehaviour
 {
     void OnEnable()
     {
-        int i = 0;
     }
 }
